@@ -198,18 +198,21 @@ namespace MusicPlayer
         /// <param name="e">イベント引数</param>
         private void MainPageLoaded(object sender, RoutedEventArgs e)
         {
-            // The library is loaded only when nothing is playing, so a queue that is already
-            // playing is not replaced by the Play button's Stopped case.
-            if (MediaPlayer.State != MediaState.Playing)
+            // The library is loaded when nothing is playing, and also when it was never loaded
+            // (the page opened while other music played), so the Play button's Stopped case
+            // always has a collection to play.
+            if (MediaPlayer.State != MediaState.Playing || _mySongCollection == null)
             {
                 var mediaLibrary = new MediaLibrary();
                 _mySongCollection = mediaLibrary.Songs;
             }
 
-            // 再生曲が変更した時に呼ばれる
+            // 再生曲が変更した時に呼ばれる（Loaded は戻るたびに呼ばれるため二重登録しない）
+            MediaPlayer.ActiveSongChanged -= MediaPlayerActiveSongChanged;
             MediaPlayer.ActiveSongChanged += MediaPlayerActiveSongChanged;
 
             // MediaState変更時に呼ばれる
+            MediaPlayer.MediaStateChanged -= MediaPlayerMediaStateChanged;
             MediaPlayer.MediaStateChanged += MediaPlayerMediaStateChanged;
 
             // ボタンの状態
@@ -259,9 +262,15 @@ namespace MusicPlayer
                     // 再生時間
                     PlayNowTime.Text = string.Format("{0:D2}:{1:D2}:{2:D2}", MediaPlayer.PlayPosition.Hours, MediaPlayer.PlayPosition.Minutes, MediaPlayer.PlayPosition.Seconds);
 
-                    // アルバム画像
+                    // アルバム画像（画像が無い曲は空の画像にする。ストリームは読み込み後に閉じる）
                     var ai = new System.Windows.Media.Imaging.BitmapImage();
-                    ai.SetSource(MediaPlayer.Queue.ActiveSong.Album.GetAlbumArt());
+                    using (var albumArt = MediaPlayer.Queue.ActiveSong.Album.GetAlbumArt())
+                    {
+                        if (albumArt != null)
+                        {
+                            ai.SetSource(albumArt);
+                        }
+                    }
                     AlbumCoverImage.Source = ai;
                 }
             }
