@@ -8,8 +8,6 @@ using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
 
-using Song = Microsoft.Xna.Framework.Media.Song;
-
 namespace MusicPlayer
 {
     public partial class MainPage : PhoneApplicationPage
